@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using ElleLia.Core.Architecture.Data;
+using ElleLia.VF.Movement.Logic;
+using UnityEngine;
+
+namespace ElleLia.VF.Options.Logic
+{
+    /// <summary>
+    /// Toggle that inverts vertical mouse look on the player's movement manager.
+    /// </summary>
+    [CreateAssetMenu(menuName = "Definitions/Option/Invert Y Mouse Definition")]
+    class InvertMouseYOptionSO: SceneOptionSO<bool>, IToggleOption
+    {
+        #region Fields
+
+        [SerializeField] private bool _default;
+
+        private IProjectContainer         _projectContainer;
+        private IMovementPlayerManager    _movementPlayerManager;
+
+        #endregion
+
+
+        #region Methods
+
+        public override void InitializeOption(ISceneContainer p_sceneContainer)
+        {
+            _projectContainer = p_sceneContainer.Project;
+
+            // Defers the lookup until a player is set, so the option works when created before the
+            // player.
+            if (_projectContainer.Player == null)
+            {
+                _projectContainer.OnSetPlayer += SetPlayerContainerHandler;
+            }
+            else
+            {
+                SetPlayerContainerHandler();
+            }
+        }
+
+        private void SetPlayerContainerHandler()
+        {
+            // The movement manager is requested as required from the player container.
+            _movementPlayerManager = _projectContainer.Player.GetElement<IMovementPlayerManager>(true);
+        }
+
+        public override void ApplyValue()
+        {
+            // Before the player exists, applying only stores the value.
+            if(_movementPlayerManager != null)
+            {
+                _movementPlayerManager.SetMouseYInvert(Value);
+            }
+        }
+        
+        public override void SetDefault()
+        {
+            SetValue(_default);
+        }
+
+        public override bool HasValue(bool p_value)
+        {
+            // Reports whether the given state matches the current one.
+            return p_value == Value;
+        }
+
+        public override List<OptionRequirementSO> GetOptionRequirements()
+        {
+            return null;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,8 @@
+namespace ElleLia.VF.Options.Presentation
+{
+    public enum OptionLayoutType
+    {
+        Option,
+        Header
+    }
+}
