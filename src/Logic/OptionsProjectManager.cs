@@ -54,6 +54,8 @@ namespace ElleLia.VF.Options.Logic
                 _data.Options[i].OnChangeRequirements += ChangeOptionsRequirementsHandler;
             }
             _optionsContainer.InitializeProjectOptions(Container);
+            // Registered before either branch, so quitting waits for the first save as for later ones.
+            Application.wantsToQuit += ApplicationWantsToQuitHandler;
 
             //Fix: Only for be sure that if we get an error at load time. The options will have a valid value
             if (!_optionsSaveController.FileExist())
@@ -113,9 +115,6 @@ namespace ElleLia.VF.Options.Logic
                         throw new ArgumentOutOfRangeException(nameof(status), status, null);
                 }
             });
-            
-            // Only registered on this path; the no-file branch returns before reaching it.
-            Application.wantsToQuit += ApplicationWantsToQuitHandler;
         }
 
         public void DisposeElement()
@@ -167,13 +166,7 @@ namespace ElleLia.VF.Options.Logic
             {
                 SuccessCallback = () => { Debug.Log("Saved options"); },
                 FailedCallback = () => { Debug.Log("Failed to save options"); },
-                FinishCallback = OptionsSavedCallback,
             });
-        }
-
-        private void OptionsSavedCallback()
-        {
-            _isWaitingToSave = false;
         }
 
         public void LoadOptions(Action p_callback = null)

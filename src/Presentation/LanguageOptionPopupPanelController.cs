@@ -109,9 +109,9 @@ namespace ElleLia.VF.Options.Presentation
         {
             // Realtime wait, so the delay still runs while timeScale is 0.
             yield return new WaitForSecondsRealtime(.8f);
-            // This subscribes when Initialized is already true and calls the handler at once
+            // Waits for the options while they are still initializing, and calls the handler at once
             // otherwise; the handler then checks FileNotFound.
-            if (_optionsProjectManager.Initialized)
+            if (!_optionsProjectManager.Initialized)
                 _optionsProjectManager.OnFinishedInitializing += OptionsFinishedInitializingHandler;
             else
                 OptionsFinishedInitializingHandler();

@@ -1,5 +1,4 @@
 using ElleLia.Core.UI.Logic;
-using ElleLia.Core.UI.Presentation;
 using ElleLia.VF.Options.Logic;
 
 namespace ElleLia.VF.Options.Presentation

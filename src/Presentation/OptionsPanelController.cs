@@ -52,8 +52,8 @@ namespace ElleLia.VF.Options.Presentation
             {
                 foreach (var l_option in _createdElements)
                 {
-                    // Let each option UI unsubscribe before its object is destroyed.
-                    l_option.GetComponent<IOptionUI>().OnDestroy();
+                    // Let each option UI unsubscribe before its object is destroyed; headers have none.
+                    l_option.GetComponent<IOptionUI>()?.OnDestroy();
                     Object.Destroy(l_option);
                 }
 
