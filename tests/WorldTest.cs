@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using ElleLia.VF.Options.Example;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ElleLia.VF.Options.Tests
+{
+    /// <summary>
+    /// Runs the game as the start does, with its options file in a folder of the test's own.
+    /// </summary>
+    public abstract class WorldTest : IDisposable
+    {
+        protected readonly string Folder = Path.Combine(Path.GetTempPath(), "options-tests", Guid.NewGuid().ToString("N"));
+
+        internal World Launch(bool p_withPlayer = true)
+        {
+            World l_world = World.Start(Folder, p_withPlayer);
+            Assert.True(l_world.RunUntilLoaded());
+            return l_world;
+        }
+
+        /// <summary>
+        /// Quits this run, then launches the game again on the same folder.
+        /// </summary>
+        internal World Relaunch(World p_world)
+        {
+            p_world.Quit();
+            return Launch();
+        }
+
+        public void Dispose()
+        {
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        }
+    }
+}
