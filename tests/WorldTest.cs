@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.Json;
 using ElleLia.VF.Options.Example;
 using Xunit;
 
@@ -29,6 +30,12 @@ namespace ElleLia.VF.Options.Tests
             p_world.Quit();
             return Launch();
         }
+
+        /// <summary>
+        /// What the options file holds for that option under key 0.
+        /// </summary>
+        internal static JsonElement Saved(World p_world, string p_option) =>
+            JsonDocument.Parse(File.ReadAllText(p_world.SaveFilePath)).RootElement.GetProperty("Elements").GetProperty($"options.{p_option}").GetProperty("0");
 
         public void Dispose()
         {
