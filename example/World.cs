@@ -147,7 +147,7 @@ namespace ElleLia.VF.Options.Example
                 Make<WindowedWindowResolution>(("_resolution", new Vector2Int(1920, 1080))),
             }));
             Option<AudioVolumeOptionSO>("masterVolume", ("_volumeName", VolumeName.Master), ("_minVolume", 0f), ("_maxVolume", 100f), ("_defaultVolume", 80f));
-            Option<AudioVolumeOptionSO>("musicVolume", ("_volumeName", VolumeName.Music), ("_minVolume", 0f), ("_maxVolume", 100f), ("_defaultVolume", 60f));
+            Option<AudioVolumeOptionSO>("musicVolume", ("_volumeName", VolumeName.Music), ("_minVolume", 0f), ("_maxVolume", 1f), ("_defaultVolume", 0.6f));
             Option<LanguageOptionSO>("language", ("_collection", new[]
             {
                 Make<LanguageOptionData>(("_localeName", Loc("english")), ("_locale", English)),

@@ -185,6 +185,12 @@ namespace ElleLia.VF.Options.Logic
             return Math.Max(0, _supportedFullscreenResolutions.Length - 1);
         }
 
+        /// <summary>
+        /// The presets carry no requirements; CurrentElement only fits the windowed list, so a
+        /// fullscreen index past its end is never read here.
+        /// </summary>
+        public override List<OptionRequirementSO> GetOptionRequirements() => null;
+
         public override void SaveOption(ISaveRegisterController p_register)
         {
             // The size itself is saved, not an index, since the lists change with the display and

@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace UnityEngine.InputSystem
 {
@@ -10,7 +12,10 @@ namespace UnityEngine.InputSystem
     {
         private readonly InputBinding[] _bindings;
 
-        public Guid id { get; } = Guid.NewGuid();
+        /// <summary>
+        /// Stable between runs, as an id saved in the input asset is: made from the action's name.
+        /// </summary>
+        public Guid id { get; }
         public string name { get; }
         public bool enabled { get; private set; }
         public IReadOnlyList<InputBinding> bindings => _bindings;
@@ -21,6 +26,7 @@ namespace UnityEngine.InputSystem
         public InputAction(string p_name, params string[] p_bindingPaths)
         {
             name = p_name;
+            id = new Guid(MD5.HashData(Encoding.UTF8.GetBytes(p_name)));
             _bindings = (p_bindingPaths ?? Array.Empty<string>()).Select(p_path => new InputBinding { path = p_path }).ToArray();
         }
 
