@@ -55,6 +55,18 @@ namespace ElleLia.VF.Options.Tests
         }
 
         [Fact]
+        public void ASavedIndexPastTheCollectionLoadsAsItsLastEntry()
+        {
+            var l_world = Launch();
+            l_world.Quit();
+            File.WriteAllText(l_world.SaveFilePath, Regex.Replace(File.ReadAllText(l_world.SaveFilePath), "(\"options.antialiasing\": \\{\\s*\"0\": )2", "${1}9"));
+
+            l_world = Launch();
+
+            Assert.Equal(3, l_world.Get<AntialiasingOptionSO>().GetValue());
+        }
+
+        [Fact]
         public void ASaveAskedForDuringBackgroundWorkRunsAfterIt()
         {
             var l_world = Launch();
