@@ -12,18 +12,6 @@ namespace ElleLia.VF.Options.Tests
 {
     public static class GameplayAndKeybindTests
     {
-        /// <summary>
-        /// Opens the options panel on a tab as a player does: 0 Graphics, 1 Audio, 2 Game, 3 Controls.
-        /// </summary>
-        private static void OpenTab(World p_world, int p_tab)
-        {
-            p_world.Panel<OptionsPanelController>().ShowHidePanel(true);
-            p_world.TabButtons[p_tab].onClick.Invoke();
-            p_world.Frame();
-        }
-
-        private static void Click(GameObject p_row, string p_button) => World.ChildObject(p_row, p_button).GetComponent<Button>().onClick.Invoke();
-
         private static Slider SliderOf(GameObject p_row) => World.ChildObject(p_row, "Slider").GetComponent<Slider>();
 
         public class GameplayOptions : WorldTest

@@ -19,11 +19,9 @@ namespace ElleLia.VF.Options.Tests
         {
             var l_world = Launch();
             var l_language = l_world.Get<LanguageOptionSO>();
-            l_world.Panel<OptionsPanelController>().ShowHidePanel(true);
-            l_world.TabButtons[2].onClick.Invoke();
-            l_world.Frame();
+            OpenTab(l_world, 2);
 
-            World.ChildObject(l_world.RowOf("Language"), "Right").GetComponent<Button>().onClick.Invoke();
+            Click(l_world.RowOf("Language"), "Right");
 
             Assert.Same(l_world.Spanish, LocalizationSettings.SelectedLocale);
             Assert.Equal("Idioma: Español", l_world.ShownRows()[0]);

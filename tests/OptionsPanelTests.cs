@@ -11,16 +11,6 @@ namespace ElleLia.VF.Options.Tests
 {
     public class OptionsPanelTests : WorldTest
     {
-        private static void Click(GameObject p_row, string p_button) => World.ChildObject(p_row, p_button).GetComponent<Button>().onClick.Invoke();
-
-        private static World Open(World p_world, int p_tab)
-        {
-            p_world.Panel<OptionsPanelController>().ShowHidePanel(true);
-            p_world.TabButtons[p_tab].onClick.Invoke();
-            p_world.Frame();
-            return p_world;
-        }
-
         [Fact]
         public void TabsRowsRestoreDefaultsAndClosingWork()
         {
@@ -57,7 +47,7 @@ namespace ElleLia.VF.Options.Tests
         [Fact]
         public void RowsFollowTheirOptionsVisibilityAndCollectionSize()
         {
-            var l_world = Open(Launch(), 0);
+            var l_world = OpenTab(Launch(), 0);
             var l_taa = l_world.RowOf("TAA quality");
             Click(l_world.RowOf("Antialiasing"), "Right");
             Assert.False(l_taa.activeSelf);
@@ -77,7 +67,7 @@ namespace ElleLia.VF.Options.Tests
         [Fact]
         public void LeftAndRightWrapAroundTheCollection()
         {
-            var l_world = Open(Launch(), 0);
+            var l_world = OpenTab(Launch(), 0);
             var l_row = l_world.RowOf("Antialiasing");
 
             Click(l_row, "Right");
@@ -93,7 +83,7 @@ namespace ElleLia.VF.Options.Tests
         [Fact]
         public void TheClickableOnOffButtonIsTheOneThatChangesTheValue()
         {
-            var l_world = Open(Launch(), 2);
+            var l_world = OpenTab(Launch(), 2);
             var l_row = l_world.RowOf("Invert mouse Y");
             Assert.False(World.ChildObject(l_row, "OnButton").GetComponent<Button>().interactable);
 
@@ -108,12 +98,12 @@ namespace ElleLia.VF.Options.Tests
         [Fact]
         public void SlidersShowWholeNumbersPercentagesOrNormalizedPercentagesAndStepWithinBounds()
         {
-            var l_world = Open(Launch(), 0);
+            var l_world = OpenTab(Launch(), 0);
             Assert.Equal("Brightness: 50%", World.Describe(l_world.RowOf("Brightness")));
             Click(l_world.RowOf("Brightness"), "Left");
             Assert.Equal(-0.01f, l_world.Get<BrightnessOptionSO>().GetValue(), 4);
 
-            Open(l_world, 2);
+            OpenTab(l_world, 2);
             var l_sensitivity = l_world.RowOf("Mouse sensitivity");
             l_world.Get<MouseSensitivityOptionSO>().SetValue(1.995f);
             Click(l_sensitivity, "Right");

@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Text.Json;
 using ElleLia.VF.Options.Example;
+using ElleLia.VF.Options.Presentation;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -30,6 +33,19 @@ namespace ElleLia.VF.Options.Tests
             p_world.Quit();
             return Launch();
         }
+
+        /// <summary>
+        /// Opens the options panel on a tab as a player does: 0 Graphics, 1 Audio, 2 Game, 3 Controls.
+        /// </summary>
+        internal static World OpenTab(World p_world, int p_tab)
+        {
+            p_world.Panel<OptionsPanelController>().ShowHidePanel(true);
+            p_world.TabButtons[p_tab].onClick.Invoke();
+            p_world.Frame();
+            return p_world;
+        }
+
+        internal static void Click(GameObject p_row, string p_button) => World.ChildObject(p_row, p_button).GetComponent<Button>().onClick.Invoke();
 
         /// <summary>
         /// What the options file holds for that option under key 0.
