@@ -45,7 +45,6 @@ namespace ElleLia.Core.Save.Logic
         };
 
         private readonly SaveFileDefinitionSO _definition;
-        private readonly SaveElementsDatabaseSO _database;
         private readonly List<Element> _elements = new List<Element>();
         // Background work not yet handed over by Tick, oldest first.
         private readonly Queue<Operation> _operations = new Queue<Operation>();
@@ -55,7 +54,6 @@ namespace ElleLia.Core.Save.Logic
         public SaveController(SaveFileDefinitionSO p_definition, SaveElementsDatabaseSO p_database)
         {
             _definition = p_definition;
-            _database = p_database;
         }
 
         private string FilePath => Path.Combine(Application.persistentDataPath, _definition.FileName);
