@@ -120,20 +120,27 @@ namespace ElleLia.VF.Options.Tests
             [Fact]
             public void PlayerOptionsReachAPlayerSetAfterTheSceneStarted()
             {
-                var l_world = Launch(p_withPlayer: false);
-                OpenTab(l_world, 2);
-                l_world.SetPlayer();
-
-                SliderOf(l_world.RowOf("Field of view")).value = 90;
-                SliderOf(l_world.RowOf("Mouse sensitivity")).value = 1.5f;
+                var l_world = OpenTab(Launch(), 2);
+                SliderOf(l_world.RowOf("Field of view")).value = 95;
+                SliderOf(l_world.RowOf("Mouse sensitivity")).value = 1.6f;
                 Click(l_world.RowOf("Invert mouse Y"), "OffButton");
                 Click(l_world.RowOf("Sprint effect"), "OnButton");
+                l_world.Panel<OptionsPanelController>().ShowHidePanel(false); // closing saves
+                l_world.Quit();
+
+                l_world = Launch(p_withPlayer: false);
+                l_world.SetPlayer();
+                Assert.Equal((95f, 1.6f, true, false), (l_world.PlayerCamera.m_Lens.FieldOfView, l_world.Movement.MouseSensitivity,
+                    l_world.Movement.MouseYInverted, l_world.Movement.SprintEffectActive));
+
+                OpenTab(l_world, 2);
+                SliderOf(l_world.RowOf("Field of view")).value = 90;
+                SliderOf(l_world.RowOf("Mouse sensitivity")).value = 1.5f;
+                Click(l_world.RowOf("Invert mouse Y"), "OnButton");
                 Click(l_world.RowOf("Sprint effect"), "OffButton");
 
-                Assert.Equal(90, l_world.PlayerCamera.m_Lens.FieldOfView);
-                Assert.Equal(1.5f, l_world.Movement.MouseSensitivity);
-                Assert.True(l_world.Movement.MouseYInverted);
-                Assert.True(l_world.Movement.SprintEffectActive);
+                Assert.Equal((90f, 1.5f, false, true), (l_world.PlayerCamera.m_Lens.FieldOfView, l_world.Movement.MouseSensitivity,
+                    l_world.Movement.MouseYInverted, l_world.Movement.SprintEffectActive));
             }
         }
 

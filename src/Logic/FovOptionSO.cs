@@ -56,12 +56,12 @@ namespace ElleLia.VF.Options.Logic
         {
             // Takes the first virtual camera found under the player object.
             _vCamera = _projectContainer.Player.GameObject.GetComponentInChildren<CinemachineVirtualCamera>();
+            ApplyValue();
         }
 
         public override void ApplyValue()
         {
-            // Values applied before the player arrives are not replayed when the camera is found
-            // later.
+            // Values applied before the player arrives are replayed when the camera is found.
             if(_vCamera != null)
             {
                 _vCamera.m_Lens.FieldOfView = Value;

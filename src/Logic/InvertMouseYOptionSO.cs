@@ -43,6 +43,7 @@ namespace ElleLia.VF.Options.Logic
         {
             // The movement manager is requested as required from the player container.
             _movementPlayerManager = _projectContainer.Player.GetElement<IMovementPlayerManager>(true);
+            ApplyValue();
         }
 
         public override void ApplyValue()

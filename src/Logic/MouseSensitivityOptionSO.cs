@@ -62,6 +62,7 @@ namespace ElleLia.VF.Options.Logic
         {
             // Requested as required from the player container once the player exists.
             _movementPlayerManager = _projectContainer.Player.GetElement<IMovementPlayerManager>(true);
+            ApplyValue();
         }
         public override void ApplyValue()
         {
