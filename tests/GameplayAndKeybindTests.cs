@@ -1,5 +1,6 @@
 using ElleLia.VF.Construction.Logic;
 using ElleLia.VF.Options.Example;
+using ElleLia.VF.Options.Logic;
 using ElleLia.VF.Options.Presentation;
 using ElleLia.VF.Save.Logic;
 using ElleLia.VF.Tutorial.Logic;
@@ -187,6 +188,21 @@ namespace ElleLia.VF.Options.Tests
 
                 Assert.Equal(new[] { "Jump: Space", "Interact: E" }, l_world.ShownRows());
                 Assert.True(l_world.Jump.enabled && l_world.Interact.enabled);
+            }
+
+            [Fact]
+            public void LeavingTheTabWhileARowWithTwoBindingsListensCancelsBoth()
+            {
+                var l_world = Launch();
+                OpenTab(l_world, 3);
+                l_world.Get<KeybindOptionSO>().Keybindings.Add(new KeybindOptionSO.Keybind { InputAction = l_world.Interact });
+                Click(l_world.RowOf("Jump"), "Button");
+
+                OpenTab(l_world, 2);
+                Assert.True(l_world.Jump.enabled && l_world.Interact.enabled);
+                OpenTab(l_world, 3);
+                Click(l_world.RowOf("Interact"), "Button");
+                Assert.Equal("Interact: Press a key...", World.Describe(l_world.RowOf("Interact")));
             }
 
             [Fact]

@@ -39,6 +39,8 @@ namespace ElleLia.VF.Options.Logic
         public override void InitializeOption(ISceneContainer p_sceneContainer)
         {
             _projectContainer = p_sceneContainer.Project;
+            // Drops the subscription an earlier scene may have left, so handlers do not pile up.
+            _projectContainer.OnSetPlayer -= SetPlayerContainerHandler;
 
             // The player may not exist yet when the scene starts, so the lookup waits for
             // OnSetPlayer.

@@ -46,6 +46,8 @@ namespace ElleLia.VF.Options.Logic
         public override void InitializeOption(ISceneContainer p_sceneContainer)
         {
             _projectContainer = p_sceneContainer.Project;
+            // Drops the subscription an earlier scene may have left, so handlers do not pile up.
+            _projectContainer.OnSetPlayer -= SetPlayerContainerHandler;
 
             // Without a player yet, waits for OnSetPlayer before resolving the movement manager.
             if (_projectContainer.Player == null)
@@ -66,7 +68,7 @@ namespace ElleLia.VF.Options.Logic
         }
         public override void ApplyValue()
         {
-            // Values applied before the player is set are kept but not pushed to movement.
+            // Values applied before the player is set are kept and pushed once it is set.
             if(_movementPlayerManager != null)
             {
                 _movementPlayerManager.SetMouseSensitivity(Value);

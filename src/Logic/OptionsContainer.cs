@@ -26,9 +26,8 @@ namespace ElleLia.VF.Options.Logic
         {
             foreach (IOption option in ElementsSet)
             {
-                // This checks the type backwards: it matches when the given type derives from the
-                // option's type, and the first match wins.
-                if (option.GetType().IsAssignableFrom(p_optionType))
+                // Matches an option of the given type or of one derived from it; the first match wins.
+                if (p_optionType.IsAssignableFrom(option.GetType()))
                 {
                     return option;
                 }

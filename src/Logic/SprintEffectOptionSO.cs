@@ -26,6 +26,8 @@ namespace ElleLia.VF.Options.Logic
         public override void InitializeOption(ISceneContainer p_sceneContainer)
         {
             _projectContainer = p_sceneContainer.Project;
+            // Drops the subscription an earlier scene may have left, so handlers do not pile up.
+            _projectContainer.OnSetPlayer -= SetPlayerContainerHandler;
 
             // Subscribes for later player assignment when none exists yet.
             if (_projectContainer.Player == null)

@@ -97,10 +97,12 @@ namespace ElleLia.VF.Options.Presentation
     /// <summary>Chama a ação de cancelar as rebindings startadas no listening</summary>
     private void CancelListening()
     {
-      // Goes backwards because the cancel callback removes its operation from this same list.
-      for (int i = _currentRebindingOperations.Count - 1; i >= 0; i--)
+      // Walks a copy, because the cancel callback removes its operation from this same list and
+      // cancels the rest; cancelling an operation that has already finished does nothing.
+      var operations = _currentRebindingOperations.ToArray();
+      for (int i = operations.Length - 1; i >= 0; i--)
       {
-        var operation = _currentRebindingOperations[i];
+        var operation = operations[i];
         operation.Cancel();
       }
       _currentRebindingOperations.Clear();
