@@ -37,7 +37,7 @@ namespace ElleLia.VF.Options.Logic
 
         #region Methods
 
-        public sealed override void InitializeOption(ISceneContainer p_projectContainer)
+        public sealed override void InitializeOption(ISceneContainer p_sceneContainer)
         {
             Volume volume = OptionsVolume.GetVolume();
 

@@ -19,7 +19,7 @@ namespace ElleLia.VF.Options.Logic
 
         #region Methods
 
-        public sealed override void InitializeOption(ISceneContainer p_projectContainer)
+        public sealed override void InitializeOption(ISceneContainer p_sceneContainer)
         {
             
         }

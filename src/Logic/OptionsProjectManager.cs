@@ -226,10 +226,10 @@ namespace ElleLia.VF.Options.Logic
             
             foreach (var option in _optionsContainer.Options)
             {
-                var validOption = (option.GetOptionRequirements() ?? new System.Collections.Generic.List<OptionRequirementSO>())
+                var failedRequirement = (option.GetOptionRequirements() ?? new System.Collections.Generic.List<OptionRequirementSO>())
                     .Any(x => !x.Passed());
                     
-                if (validOption)
+                if (failedRequirement)
                 {
                     _passedRequirements = false;
                     continue;

@@ -33,8 +33,6 @@ namespace ElleLia.VF.Options.Logic
                 menuMenuUIPanelController.OnSaveOptions += _optionsProjectManager.SaveOptions;
             }
 
-            OptionsContainer optionsContainer = (OptionsContainer)_optionsProjectManager.OptionsContainer;
-
             // Setup is put off while the save controller is busy, so loading does not overlap a
             // running save or load.
             if (_optionsProjectManager.OptionsSaveController.IsWorkingInBackground())
@@ -45,7 +43,7 @@ namespace ElleLia.VF.Options.Logic
             
             // Scene options must get their scene objects before the load, since loading restores
             // values into them.
-            optionsContainer.InitializeSceneOptions(Container);
+            _optionsProjectManager.OptionsContainer.InitializeSceneOptions(Container);
             _optionsProjectManager.LoadOptions();
         }
 
@@ -55,8 +53,7 @@ namespace ElleLia.VF.Options.Logic
             {
                 _waitingForInitialize = false;
                 
-                OptionsContainer optionsContainer = (OptionsContainer)_optionsProjectManager.OptionsContainer;
-                optionsContainer.InitializeSceneOptions(Container);
+                _optionsProjectManager.OptionsContainer.InitializeSceneOptions(Container);
                 _optionsProjectManager.LoadOptions();
             }
         }

@@ -43,7 +43,7 @@ namespace ElleLia.VF.Options.Logic
                 waterSystem.Settings.ShorelineFoamLodQuality = CurrentElement.ShorelineQuality;
                 waterSystem.Settings.UseShorelineFoamFastMode = CurrentElement.ShorelineUseFastMode;
 
-                waterSystem.Settings.UseVolumetricLight = CurrentElement.UseVoluemtricLight;
+                waterSystem.Settings.UseVolumetricLight = CurrentElement.UseVolumetricLight;
                 waterSystem.Settings.VolumetricLightResolutionQuality = CurrentElement.VolumetricLightResolution;
                 waterSystem.Settings.VolumetricLightIteration = CurrentElement.VolumetricIterations;
                 waterSystem.Settings.VolumetricLightFilter = CurrentElement.FilterMode;
@@ -93,10 +93,10 @@ namespace ElleLia.VF.Options.Logic
         [SerializeField] private int _meshDetailingFarDistance;
 
 
-        public void GetName(Action<string> p_returnNameCallaback)
+        public void GetName(Action<string> p_returnNameCallback)
         {
             _qualityName.GetLocalizedStringAsync().Completed += (AsyncOperationHandle<string> p_name)
-                => p_returnNameCallaback.Invoke(p_name.Result);
+                => p_returnNameCallback.Invoke(p_name.Result);
         }
 
         public List<OptionRequirementSO> GetRequirements() => _requirements;
@@ -112,7 +112,7 @@ namespace ElleLia.VF.Options.Logic
         public bool UseShoreline => _useShoreline;
         public ShorelineFoamQualityEnum ShorelineQuality => _shorelineQuality;
         public bool ShorelineUseFastMode => _shorelineUseFastMode;
-        public bool UseVoluemtricLight => _useVoluemtricLight;
+        public bool UseVolumetricLight => _useVoluemtricLight;
         public VolumetricLightResolutionQualityEnum VolumetricLightResolution => _volumetricLightResolution;
         public int VolumetricIterations => _volumetricIterations;
         public VolumetricLightFilterEnum FilterMode => _filterMode;

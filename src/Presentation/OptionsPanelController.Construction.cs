@@ -22,7 +22,7 @@ namespace ElleLia.VF.Options.Presentation
         private readonly Dictionary<LocalizedString, Button> _tabs = new Dictionary<LocalizedString, Button>();
         private readonly List<GameObject> _createdElements = new List<GameObject>();
         private readonly Button _restoreDefaultsButton;
-        private readonly GameObject _unmatchOptionsRequirmenets;
+        private readonly GameObject _unmatchOptionsRequirements;
         private readonly Camera _currentCamera;
 
         private LocalizedString _currentTab;
@@ -51,7 +51,7 @@ namespace ElleLia.VF.Options.Presentation
 
             _restoreDefaultsButton = PanelReferences.PanelElements[2].GetReference<Button>("RestoreDefaults_Button");
             _restoreDefaultsButton.onClick.AddListener(SetDefaultSettings);
-            _unmatchOptionsRequirmenets = PanelReferences.PanelElements[0].GetReference<Transform>("RequirementsWarning").gameObject;
+            _unmatchOptionsRequirements = PanelReferences.PanelElements[0].GetReference<Transform>("RequirementsWarning").gameObject;
 
             _localizationProjectManager.OnLocaleChanged += ReloadTabs;
             _optionsProjectManager.OnChangedRequirements += ChangeRequirementsHandler;

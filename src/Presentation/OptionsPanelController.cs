@@ -134,7 +134,7 @@ namespace ElleLia.VF.Options.Presentation
 
         private void ChangeRequirementsHandler()
         {
-            _unmatchOptionsRequirmenets.SetActive(!_optionsProjectManager.PassedRequirements);
+            _unmatchOptionsRequirements.SetActive(!_optionsProjectManager.PassedRequirements);
         }
         #endregion
     }
