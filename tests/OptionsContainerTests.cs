@@ -10,7 +10,7 @@ namespace ElleLia.VF.Options.Tests
         public void ADuplicateIsRefusedAndALookupByTypeFindsTheOption()
         {
             var l_world = Launch();
-            var l_container = (OptionsContainer)l_world.Manager.OptionsContainer;
+            var l_container = l_world.Manager.OptionsContainer;
             var l_fov = l_world.Get<FovOptionSO>();
 
             Assert.False(l_container.AddElement(l_fov));
